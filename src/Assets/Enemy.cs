@@ -54,7 +54,7 @@ public class Enemy : MonoBehaviour
             inCombat = false;
         }
 		
-		if (x.collider != null && x.collider.gameObject.tag != "Attacker") {
+		if (x.collider == null || x.collider.gameObject.tag != "Attacker") {
 		    blocked = false;
 		}
 		

@@ -1,0 +1,2 @@
+public class StingProjectile : RayProjectile {
+}
