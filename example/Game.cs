@@ -58,7 +58,7 @@ public static class Game {
 		var start = Make("StartButton");
 		Wire(start, start.AddComponent<StartButton>(), "Clicked");
 		var panel = Make("InstructionsPanel");
-		panel.AddComponent<Text>().text = "Buy units, place them on tiles, collect bubbles; stop the attackers before they reach the end.";
+		panel.AddComponent<Text>().text = "Place units; collect bubbles; stop the attackers.";
 		var instructions = Make("InstructionsButton").AddComponent<Instructions>();
 		instructions.instructions = panel;
 		instructions.music = music;

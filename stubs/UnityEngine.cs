@@ -29,10 +29,14 @@ namespace UnityEngine {
 	public struct Quaternion { }
 	public struct Rect { public float width, height; }
 
+#pragma warning disable CS0660, CS0661
 	public class Object {
 		public string name;
 		internal bool dead;
 		internal T Alive<T>(T v) => dead ? throw new InvalidOperationException(name + " has been destroyed") : v;
+		bool Gone => (this as Component)?.go.dead ?? dead;
+		public static bool operator ==(Object a, Object b) => a is null || a.Gone ? b is null || b.Gone : ReferenceEquals(a, b);
+		public static bool operator !=(Object a, Object b) => !(a == b);
 
 		public static GameObject Instantiate(GameObject original) {
 			var map = new Dictionary<Object, Object>();
@@ -151,10 +155,8 @@ namespace UnityEngine {
 	}
 
 	public class Animator : Component {
-		public Dictionary<string, bool> bools;
-		public string state;
-		public void SetBool(string name, bool value) => (bools ??= new())[name] = value;
-		public void Play(string stateName) => state = stateName;
+		public void SetBool(string name, bool value) { }
+		public void Play(string stateName) { }
 	}
 
 	public class Collider2D : Component { public Vector2 size = new Vector2(1, 1); }
@@ -216,7 +218,7 @@ namespace UnityEngine {
 
 		internal static T[] Live<T>() => GameObject.all.Where(g => g.Active).SelectMany(g => g.comps.OfType<T>()).ToArray();
 
-		// Calls a message as Unity finds it: by name, private or declared only on a base class too.
+		// Calls a message as Unity does: by name, private or on a base class too.
 		internal static void Send(Component c, string message, params object[] args) {
 			var type = c.GetType();
 			if (!found.TryGetValue((type, message), out var m))
@@ -246,7 +248,7 @@ namespace UnityEngine {
 			Load(scene);
 		}
 
-		// Destroys what Destroy was given: at the end of a step, and before the next for what came between steps.
+		// Destroys what Destroy was given, at a step's end and before the next step.
 		static void Flush() {
 			foreach (var g in doomed.ToArray()) Object.DestroyImmediate(g);
 			doomed.Clear();
@@ -287,7 +289,7 @@ namespace UnityEngine {
 		public static bool Click(string name) {
 			var g = GameObject.Find(name);
 			if (g != null) Tick(g);
-			return g != null;
+			return g is not null;
 		}
 
 		// The screen: each live object with its position, text and slider value.

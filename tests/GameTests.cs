@@ -155,6 +155,12 @@ public class GameTests {
 		Assert.Equal("49", Text("Mobs"));
 		Assert.Null(Find("Urchin(Clone)"));
 		Assert.False(Tile(tile).isOccupied);
+		var e = NextEnemy();
+		Place("Urchin", e);
+		while (!e.inCombat) Engine.Tick();
+		e.Damaged(100);
+		Engine.Wait(1);
+		Assert.Null(Find("Urchin(Clone)"));
 	}
 
 	[Fact]
@@ -211,6 +217,7 @@ public class GameTests {
 		e.Damaged(40);
 		Assert.Equal(.6f, e.healthBar.value);
 		e.Damaged(60);
+		e.Damaged(20);
 		Engine.Tick();
 		Assert.Empty(At("Enemy(Clone)"));
 		Assert.Equal("120", Text("Resources"));

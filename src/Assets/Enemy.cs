@@ -18,6 +18,7 @@ public class Enemy : MonoBehaviour
     public float attackCD;
     public int damage;
 	public int value = 20;
+    private bool dead;
 
     void Start()
     {
@@ -27,7 +28,8 @@ public class Enemy : MonoBehaviour
 
     void FixedUpdate()
     {
-        if (currentHealth <= 0) {
+        if (currentHealth <= 0 && !dead) {
+			dead = true;
 			gm.resourcesToGain = value;
 			gm.GainResources();
 			gm.mobsLeft--;
@@ -92,7 +94,8 @@ public class Enemy : MonoBehaviour
 	public void Damaged(int damage) {
 		currentHealth -= damage;
 		
-		if (currentHealth <= 0) {
+		if (currentHealth <= 0 && !dead) {
+			dead = true;
 			gm.resourcesToGain = value;
 			gm.GainResources();
 			gm.mobsLeft--;

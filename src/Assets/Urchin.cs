@@ -35,7 +35,7 @@ public class Urchin : Unit {
 	IEnumerator AttackAnim(Collider2D col) {
         anim.Play("UrchinBoom");
 		yield return new WaitForSeconds(.5f);
-		col.gameObject.GetComponent<Enemy>().Damaged(col.gameObject.GetComponent<Enemy>().currentHealth);
+		if (col != null) col.gameObject.GetComponent<Enemy>().Damaged(col.gameObject.GetComponent<Enemy>().currentHealth);
 		DestroyObject();
 	}
 }
