@@ -32,7 +32,7 @@ public class Coral : Unit {
             DestroyObject();
 		}
 		
-		healthBar.value = (float)currentHealth / (float)health;
+		healthBar.value = (float)currentHealth / health;
     }
 	
 	void SpawnBubble() {

@@ -103,6 +103,6 @@ public class Enemy : MonoBehaviour
             Destroy(this.gameObject);
 		}
 		
-		healthBar.value = (float)currentHealth/(float)health;
+		healthBar.value = (float)currentHealth/health;
 	}
 }

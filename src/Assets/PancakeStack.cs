@@ -18,6 +18,6 @@ public class PancakeStack : Unit {
             DestroyObject();
 		}
 		
-		healthBar.value = (float)currentHealth / (float)health;
+		healthBar.value = (float)currentHealth / health;
     }
 }

@@ -23,7 +23,7 @@ public class Stingray : Unit {
         Debug.DrawRay(transform.position, Vector3.right);
         RaycastHit2D x = Physics2D.Raycast(transform.position, Vector2.right, 8f, mask); // First hit logic
         if (x.collider != null && !attacked && x.collider.gameObject.tag != "Untagged") {
-			Debug.Log("Hitting " + x.collider.gameObject.tag.ToString());
+			Debug.Log("Hitting " + x.collider.gameObject.tag);
 			anim.SetBool("attacking", true);
 			attacked = true;
 			StartCoroutine(AttackAnim(x.collider));
@@ -33,7 +33,7 @@ public class Stingray : Unit {
 	IEnumerator AttackAnim(Collider2D col) {
 		yield return new WaitForSeconds(.5f);
 		anim.SetBool("attacking", false);
-        GameObject newProjectile = (GameObject)Instantiate(projectile, transform.position, transform.rotation);
+        GameObject newProjectile = Instantiate(projectile, transform.position, transform.rotation);
         newProjectile.transform.SetParent(canvas, false);
         newProjectile.transform.position = transform.position;
         newProjectile.GetComponent<StingProjectile>().enemyCol = col;
@@ -52,6 +52,6 @@ public class Stingray : Unit {
             DestroyObject();
 		}
 		
-		healthBar.value = (float)currentHealth / (float)health;
+		healthBar.value = (float)currentHealth / health;
     }
 }

@@ -44,7 +44,7 @@ public class Unit : MonoBehaviour {
 	IEnumerator AttackAnim(Collider2D col) {
 		yield return new WaitForSeconds(1.1f);
 		anim.SetBool("attacking", false);
-        GameObject newProjectile = (GameObject)Instantiate(projectile, transform.position, transform.rotation);
+        GameObject newProjectile = Instantiate(projectile, transform.position, transform.rotation);
         newProjectile.transform.SetParent(canvas, false);
         newProjectile.transform.position = transform.position;
         newProjectile.GetComponent<RayProjectile>().enemyCol = col;
@@ -63,7 +63,7 @@ public class Unit : MonoBehaviour {
             DestroyObject();
 		}
 		
-		healthBar.value = (float)currentHealth / (float)health;
+		healthBar.value = (float)currentHealth / health;
     }
 	
 	protected void DestroyObject() {

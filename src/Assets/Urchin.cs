@@ -29,7 +29,7 @@ public class Urchin : Unit {
             DestroyObject();
 		}
 		
-		healthBar.value = (float)currentHealth / (float)health;
+		healthBar.value = (float)currentHealth / health;
     }
 	
 	IEnumerator AttackAnim(Collider2D col) {
