@@ -40,13 +40,13 @@ public class Enemy : MonoBehaviour
             transform.position = new Vector3(transform.position.x - Time.deltaTime * 0.7f, transform.position.y, transform.position.z);
         }
         Debug.DrawRay(transform.position, Vector3.left);
-        RaycastHit2D x = Physics2D.Raycast(transform.position, Vector2.left, 1f);
+        RaycastHit2D hit = Physics2D.Raycast(transform.position, Vector2.left, 1f);
 
-        if (x.collider != null && x.collider.gameObject.tag == "Defender") {
+        if (hit.collider != null && hit.collider.gameObject.tag == "Defender") {
             inCombat = true;
             if (!attacked) {
                 attacked = true;
-                x.collider.gameObject.GetComponent<Unit>().Damaged(damage);
+                hit.collider.gameObject.GetComponent<Unit>().Damaged(damage);
 				StartCoroutine(Cooldown());
             }
         }
@@ -56,26 +56,26 @@ public class Enemy : MonoBehaviour
             inCombat = false;
         }
 		
-		if (x.collider == null || x.collider.gameObject.tag != "Attacker") {
+		if (hit.collider == null || hit.collider.gameObject.tag != "Attacker") {
 		    blocked = false;
 		}
 		
-		if (x.collider != null && x.collider.gameObject.tag == "Attacker") {
+		if (hit.collider != null && hit.collider.gameObject.tag == "Attacker") {
 		    blocked = true;
 		}
 
-        if (x.collider != null && x.collider.gameObject.tag == "Goal")
+        if (hit.collider != null && hit.collider.gameObject.tag == "Goal")
         {
-            Destroy(x.collider.gameObject);
+            Destroy(hit.collider.gameObject);
             Destroy(this.gameObject);
         }
 		
-		if (x.collider != null && x.collider.gameObject.tag == "End")
+		if (hit.collider != null && hit.collider.gameObject.tag == "End")
         {
             gm.GameOver();
         }
 
-        if (x.collider != null && x.collider.gameObject.tag == "OOB")
+        if (hit.collider != null && hit.collider.gameObject.tag == "OOB")
         {
             Destroy(this.gameObject);
         }

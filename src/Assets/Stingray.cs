@@ -21,12 +21,12 @@ public class Stingray : Unit {
     void FixedUpdate()
     {
         Debug.DrawRay(transform.position, Vector3.right);
-        RaycastHit2D x = Physics2D.Raycast(transform.position, Vector2.right, 8f, mask); // First hit logic
-        if (x.collider != null && !attacked && x.collider.gameObject.tag != "Untagged") {
-			Debug.Log("Hitting " + x.collider.gameObject.tag);
+        RaycastHit2D hit = Physics2D.Raycast(transform.position, Vector2.right, 8f, mask); // First hit logic
+        if (hit.collider != null && !attacked && hit.collider.gameObject.tag != "Untagged") {
+			Debug.Log("Hitting " + hit.collider.gameObject.tag);
 			anim.SetBool("attacking", true);
 			attacked = true;
-			StartCoroutine(AttackAnim(x.collider));
+			StartCoroutine(AttackAnim(hit.collider));
         }
     }
 	

@@ -33,11 +33,11 @@ public class Unit : MonoBehaviour {
     void FixedUpdate()
     {
         Debug.DrawRay(transform.position, Vector3.right);
-        RaycastHit2D x = Physics2D.Raycast(transform.position, Vector2.right, 6f, mask); // First hit logic
-        if (x.collider != null && !attacked && x.collider.gameObject.tag != "Untagged") {
+        RaycastHit2D hit = Physics2D.Raycast(transform.position, Vector2.right, 6f, mask); // First hit logic
+        if (hit.collider != null && !attacked && hit.collider.gameObject.tag != "Untagged") {
 			anim.SetBool("attacking", true);
 			attacked = true;
-			StartCoroutine(AttackAnim(x.collider));
+			StartCoroutine(AttackAnim(hit.collider));
         }
     }
 	
