@@ -260,15 +260,15 @@ namespace UnityEngine {
 			foreach (var b in Live<MonoBehaviour>().Where(b => !b.started)) { b.started = true; Send(b, "Start"); }
 			foreach (var b in Live<MonoBehaviour>().Where(b => b.started)) Send(b, "FixedUpdate");
 			var cols = Live<Collider2D>();
-			var now2 = new HashSet<(Collider2D, Collider2D)>();
+			var overlaps = new HashSet<(Collider2D, Collider2D)>();
 			for (int i = 0; i < cols.Length; i++)
 				for (int j = i + 1; j < cols.Length; j++)
-					if (Physics2D.Overlap(cols[i], cols[j]) && now2.Add((cols[i], cols[j])) && !touching.Contains((cols[i], cols[j])))
+					if (Physics2D.Overlap(cols[i], cols[j]) && overlaps.Add((cols[i], cols[j])) && !touching.Contains((cols[i], cols[j])))
 						foreach (var (a, b) in new[] { (cols[i], cols[j]), (cols[j], cols[i]) })
 							foreach (var m in a.go.comps.OfType<MonoBehaviour>().ToArray()) Send(m, "OnTriggerEnter2D", b);
-			touching = now2;
+			touching = overlaps;
 			foreach (var b in Live<MonoBehaviour>().Where(b => b.started)) Send(b, "Update");
-			var button = clicked?.dead == false ? clicked.GetComponent<Button>() : null;
+			var button = clicked != null ? clicked.GetComponent<Button>() : null;
 			if (button != null && button.interactable) Send(button.target, button.method);
 			foreach (var r in routines.ToArray())
 				if (r.owner.go.dead) routines.Remove(r);
